@@ -17,6 +17,7 @@ public static class Program {
 			} catch (Exception e) {
 				Debug.LogError(e.GetBaseException().Message);
 			}
+		PlayerLoop.Send("OnDestroy"); // the game quits: the engine destroys the scene
 	}
 
 	public static void Build(){

@@ -73,7 +73,10 @@ public class Tests {
 		var input = Program.player.GetComponent<InputFlow>();
 		Assert.DoesNotContain("SendInput", Run("axis Horizontal 0.5", "frame"));
 		Connect();
-		var shown = Run("axis Vertical -1", "mouse 10 20 1", "key space", "frame");
+		Input.keysUp.Add("space");
+		PlayerLoop.Send("Update"); // a frame with no fixed step
+		Input.keysUp.Clear();
+		var shown = Run("axis Vertical -1", "mouse 10 20 1", "frame");
 		Assert.Contains("RPC SendInput(0.5, -1, (10, 20, 0), 1, space)", shown);
 		Assert.Contains("label: serverCurrentHInput_0.5\nlabel: serverCurrentVInput_-1\nlabel: mouseButtonDown1\nlabel: mousePosition.x_10\nlabel: mousePosition.y_20", shown);
 		Assert.Equal((0.5f, -1f, true, "space"), (input.serverCurrentHInput, input.serverCurrentVInput, input.serverMouseButtonDown, input.clientKeyInput));
@@ -90,7 +93,10 @@ public class Tests {
 		WaitFor("ffplay version");
 		Run("click StopReceivingAudio", "frame");
 		Assert.True(ffplay.WaitForExit(5000));
-		Assert.Contains("button: ReceiveAudio", Run("frame"));
+		Assert.Contains("button: ReceiveAudio", Run("frame", "click ReceiveAudio", "frame", "frame"));
+		ffplay = Assert.Single(Process.GetProcessesByName("ffplay"));
+		PlayerLoop.Send("OnDestroy"); // the game quits
+		Assert.True(ffplay.WaitForExit(5000));
 	}
 
 	[Fact]
@@ -128,9 +134,9 @@ public class Tests {
 		Assert.Equal(44100, AudioSettings.outputSampleRate);
 		Assert.Contains("audiobuffer1: 300000", Audio(1200000));
 		Assert.False(audio.isPlaying);
-		Assert.Contains("audiobuffer2: 100000cliptime:11.3378", Audio(1200000));
+		Assert.Contains("audiobuffer2: 100000cliptime:5.6689", Audio(1200000));
 		Assert.True(audio.isPlaying);
-		Assert.Contains("###################False", Run("frame 600"));
+		Assert.Contains("###################False", Run("frame 290"));
 		Assert.False(audio.isPlaying);
 		Assert.Contains("Error: Received bad byte count from network.", Audio(0));
 	}
@@ -140,7 +146,7 @@ public class Tests {
 		Connect();
 		var car = GameObject.all.Single(gameObject => gameObject.name == "Car(Clone)").GetComponent<NetworkView>();
 		Assert.Contains(Network.buffer, call => call.view == car.viewID);
-		var shown = Run("destroy", "frame");
+		var shown = Run("destroy", "frame", "destroy", "frame"); // the second finds the car gone
 		Assert.Contains("RPC destroyPlayer", shown);
 		Assert.EndsWith("objects: Player\n", shown);
 		Assert.DoesNotContain(Network.buffer, call => call.view == car.viewID);

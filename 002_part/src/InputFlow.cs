@@ -50,15 +50,8 @@ public class InputFlow : MonoBehaviour {
 			}
 			MouseButtonDown= (Input.GetMouseButton(0))?1:0;//zero===left，1===right
 			
-			//KeyDown事件表示按下某个键且没有被释放。如果没有释放，KeyDown事件则只被发送一次。
-			//KeyUp事件的含义相反，它表示当释放某个键的时候被运行。
-			if(Input.GetKeyUp("escape"))
-				keyPressed="escape";
-			else if(Input.GetKeyUp("space"))
-				keyPressed="space";
-			else keyPressed="none";
-			
 			networkView.RPC("SendInput",RPCMode.Server, HInput, VInput,mouseInput,MouseButtonDown,keyPressed);//远程方法，send
+			keyPressed="none";
 		}
 		
 	}
@@ -66,6 +59,12 @@ public class InputFlow : MonoBehaviour {
 	void Update() {//如果连接上，则隐藏鼠标
 		if (Network.isClient) {
 			Screen.showCursor = false;//Set whether or not the mouse cursor is visible.
+			//KeyDown事件表示按下某个键且没有被释放。如果没有释放，KeyDown事件则只被发送一次。
+			//KeyUp事件的含义相反，它表示当释放某个键的时候被运行。
+			if(Input.GetKeyUp("escape"))
+				keyPressed="escape";
+			else if(Input.GetKeyUp("space"))
+				keyPressed="space";
 		}
 	}
 

@@ -34,6 +34,10 @@ public class ReceiveAudio : MonoBehaviour {
 	void Update(){
 		
 	}
+	void OnDestroy(){
+		if (isReceivingAudio)
+			StopFfplay();
+	}
 	
 	private string ffplay(){
 		return Application.streamingAssetsPath +"/ffplay/windows/ffplay.exe";

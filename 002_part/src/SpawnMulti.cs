@@ -41,12 +41,13 @@ public class SpawnMulti : MonoBehaviour {
     {
         Debug.Log("@!@!@!#!@#@#!");
         NetworkView result = NetworkView.Find(netID);
-        GameObject go = result.transform.gameObject;
+        GameObject go = result == null ? null : result.transform.gameObject;
 
         //Network.RemoveRPCs对一个指定的视图编号移除所有RPC缓冲消息
         Network.RemoveRPCs(netID);
         //销毁这个物体
-        Destroy(go);
+        if (go != null)
+            Destroy(go);
 
         destrPlayer = false;
 
