@@ -41,13 +41,12 @@ public class SpawnMulti : MonoBehaviour {
     {
         Debug.Log("@!@!@!#!@#@#!");
         NetworkView result = NetworkView.Find(netID);
-        GameObject go = result == null ? null : result.transform.gameObject;
 
         //Network.RemoveRPCs对一个指定的视图编号移除所有RPC缓冲消息
         Network.RemoveRPCs(netID);
         //销毁这个物体
-        if (go != null)
-            Destroy(go);
+        if (result != null)
+            Destroy(result.transform.gameObject);
 
         destrPlayer = false;
 
