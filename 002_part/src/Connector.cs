@@ -18,8 +18,7 @@ public class Connector : MonoBehaviour {
 			
 			//Button to attempt to connect to server.
 			if (GUI.Button (new Rect (10, 30, 120, 20), "Client Connect")) {
-				var length = connectionIP.Length;
-				if (length != 0) {//如果文本框连接的ip位数不对，则不点击无效
+				if (connectionIP.Length != 0) {//如果文本框连接的ip位数不对，则不点击无效
 					//Try to connect to the specified IP address with the specified port.
 					Network.Connect (connectionIP, connectionPort);
 					Debug.Log ("IP!!!!!!!!!!!!!!!" + connectionIP);
