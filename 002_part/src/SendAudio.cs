@@ -51,7 +51,7 @@ public class SendAudio : MonoBehaviour {
 			audiobuffer.RemoveRange(0,500000);
 			
 			//Create AudioClip and setData    
-			audio.clip =AudioClip.Create("testSound", audioDatafloat.Length/2, 2, 44100, false, false);
+			audio.clip =AudioClip.Create("testSound", audioDatafloat.Length/2, 2, outputRate, false, false);
 			
 			audio.clip.SetData(audioDatafloat, 0);
 			startPlaying=true;
