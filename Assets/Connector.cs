@@ -1,7 +1,7 @@
 using UnityEngine;
 public class Connector : MonoBehaviour {
 	
-	//ip footer to connect to
+	//ip address to connect to
 	private string connectionIP = string.Empty;
 	//port to connect through. Make sure port is unused before connecting.
 	public int connectionPort = 25000;
@@ -13,7 +13,7 @@ public class Connector : MonoBehaviour {
 			GUI.Label (new Rect (10, 10, 300, 20), "Status: Disconnected");
 			
 			
-			//IP footer field to specify which server to connect to
+			//IP address field to specify which server to connect to
 			connectionIP = GUI.TextField (new Rect (180, 10, 120, 20), connectionIP, 15);
 			
 			//Button to attempt to connect to server.
